@@ -26,7 +26,6 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
 
-        internal Object Copy() => (Object)MemberwiseClone();
         public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Instantiate(original, parent);
         public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DontDestroyOnLoad(Object target) => ((target as Component)?.gameObject ?? (GameObject)target).scene = -1;
@@ -56,6 +55,8 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        /// <summary>An active object by name; NAME#2 is the second of that name.</summary>
+        public static GameObject Find(string name) => Engine.Find(name);
 
         public void SetActive(bool value)
         {
@@ -149,6 +150,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
+        internal override string Describe() => FormattableString.Invariant($"[camera size {orthographicSize:0.##}]");
     }
 
     public class SpriteRenderer : Component

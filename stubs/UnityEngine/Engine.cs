@@ -174,17 +174,17 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
-        /// <summary>Copies the whole hierarchy; references into the original point into the copy, and
-        /// run-time listeners are left behind.</summary>
+        /// <summary>Copies the whole hierarchy and its serialized fields; references into the original
+        /// point into the copy, other fields take their defaults, and run-time listeners are left behind.</summary>
         internal static GameObject Instantiate(GameObject original, Transform parent)
         {
             var map = new Dictionary<Object, Object>();
             var copy = Copy(original, parent, map);
             copy.name = original.name + "(Clone)";
-            foreach (var component in map.Values.OfType<Component>().Where(c => !(c is Transform)))
-                for (var t = component.GetType(); t != typeof(Component); t = t.BaseType)
+            foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
+                for (var t = pair.Key.GetType(); t != typeof(Component); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        f.SetValue(component, Remap(f.GetValue(component), map));
+                        if (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) f.SetValue(pair.Value, Remap(f.GetValue(pair.Key), map));
             if (!loading && copy.activeInHierarchy) Activate(copy, true);
             return copy;
         }
@@ -200,9 +200,8 @@ namespace UnityEngine
             map[source.transform] = go.transform;
             foreach (var c in source.components.Where(c => !(c is Transform)))
             {
-                var clone = (Component)c.Copy();
+                var clone = (Component)Activator.CreateInstance(c.GetType());
                 clone.gameObject = go;
-                if (clone is Behaviour b) b.awake = b.started = false;
                 go.components.Add(clone);
                 map[c] = clone;
             }
@@ -264,7 +263,7 @@ namespace UnityEngine
             Console.WriteLine($"? {line} (commands: show, click NAME, type NAME TEXT, slide NAME VALUE, select NAME INDEX, wait SECONDS)");
         }
 
-        private static GameObject Find(string name)
+        internal static GameObject Find(string name)
         {
             var parts = name.Split('#');
             int nth = parts.Length > 1 ? int.Parse(parts[1]) : 1;
