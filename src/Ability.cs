@@ -13,6 +13,6 @@ public class Ability
 
     public void Execute(CharacterBase caster, CharacterBase target)
     {
-        
+        target.TakeDamage(Mathf.RoundToInt(baseDamage * multiplier));
     }
 }

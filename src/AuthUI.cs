@@ -120,6 +120,11 @@ public class AuthUI : MonoBehaviour
         avatarImage.uvRect = new Rect(offsetX, offsetY, 1f - 2f * offsetX, 1f - 2f * offsetY);
     }
 
+    public void ShowLoginPanel()
+    {
+        LoginPanelObject.SetActive(true);
+    }
+
     public void SubmitUserData()
     {
         authManager.Login(usernameInput.text, passwordInput.text);

@@ -75,6 +75,7 @@ public class AuthValidate : MonoBehaviour
 
     private void ShowLoginScreen()
     {
+        AuthUI.instance.ShowLoginPanel();
     }
 
     /// <summary>

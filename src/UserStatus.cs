@@ -33,7 +33,6 @@ public class UserStatus : MonoBehaviour
     private string authToken;
 
     private float heartbeatInterval = 5f;
-    private string cachedStatusData;
     void Start()
     {
         // Keeping the object alive across scenes keeps the socket and heartbeat running.
@@ -87,10 +86,9 @@ public class UserStatus : MonoBehaviour
         ws.Connect();
     }
     /// <summary>
-    /// Builds the status JSON once; siteStatus is always offline and gameStatus is the value passed
-    /// in.
+    /// Builds the status JSON; siteStatus is always offline and gameStatus is the value passed in.
     /// </summary>
-    private void CacheStatusData(string status)
+    private string CacheStatusData(string status)
     {
         GameStatusUpdate data = new GameStatusUpdate
         {
@@ -100,17 +98,11 @@ public class UserStatus : MonoBehaviour
             type = "STATUS_UPDATE",
         };
 
-        cachedStatusData = JsonUtility.ToJson(data);
+        return JsonUtility.ToJson(data);
     }
     private async void SendGameStatus(string status)
     {
-        // Only the first status is cached, so later calls resend that same JSON whatever status
-        // they pass.
-        if (cachedStatusData == null)
-        {
-            CacheStatusData(status);
-        }
-        byte[] buffer = System.Text.Encoding.UTF8.GetBytes(cachedStatusData);
+        byte[] buffer = System.Text.Encoding.UTF8.GetBytes(CacheStatusData(status));
 
         await System.Threading.Tasks.Task.Run(() =>
         {
@@ -142,7 +134,8 @@ public class UserStatus : MonoBehaviour
     {
         if (ws != null && ws.IsAlive)
         {
-            SendGameStatus("offline");
+            // Sent synchronously: a queued send is dropped once Close starts.
+            ws.Send(CacheStatusData("offline"));
             ws.Close();
         }
     }
@@ -150,7 +143,8 @@ public class UserStatus : MonoBehaviour
     {
         if (ws != null && ws.IsAlive)
         {
-            SendGameStatus("offline");
+            // Sent synchronously: a queued send is dropped once Close starts.
+            ws.Send(CacheStatusData("offline"));
             ws.Close();
         }
     }
