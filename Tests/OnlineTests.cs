@@ -135,6 +135,17 @@ public class OnlineTests
     }
 
     [Fact]
+    public void J6_a_leaderboard_that_cannot_be_reached_is_logged()
+    {
+        Start();
+        var holder = new GameObject("Board");
+        holder.SetActive(false);
+        holder.AddComponent<Leaderboard>().Set("apiUrl", "https://portal.example:1/getLeaderboard");
+        holder.SetActive(true);
+        Until(() => Logged("Network error!: "), true);
+    }
+
+    [Fact]
     public void J10_a_new_best_is_posted_to_the_leaderboard_when_logged_in()
     {
         Start();
