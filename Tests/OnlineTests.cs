@@ -17,6 +17,12 @@ public class OnlineTests
         using (var client = new WebClient()) return client.UploadString(Api + path, json);
     }
 
+    private static List<LeaderboardEntry> Board()
+    {
+        using (var client = new WebClient())
+            return JsonUtility.FromJson<LeaderboardResponse>(client.DownloadString(Api + "grammarArena/getLeaderboard")).data;
+    }
+
     private static string Token(string username, string password) => JsonUtility.FromJson<AuthResponse>(
         Post("auth_api.php", $"{{\"action\":\"login\",\"username\":\"{username}\",\"password\":\"{password}\"}}")).token;
 
@@ -127,7 +133,7 @@ public class OnlineTests
     public void J6_the_menu_shows_the_leaderboard_in_the_servers_order()
     {
         Post("grammarArena/AddNewScore", $"{{\"token\":\"{Token("alice", "wonderland")}\",\"score\":5}}");
-        var board = JsonUtility.FromJson<LeaderboardResponse>(new WebClient().DownloadString(Api + "grammarArena/getLeaderboard")).data;
+        var board = Board();
         Start();
         Until(() => Find("Row(Clone)") != null, true);
         Assert.Equal(board.Select((e, i) => ($"{i + 1}.{e.username}", $"{e.score}")),
@@ -156,7 +162,7 @@ public class OnlineTests
         Answer(true);
         while (Find("GameOver") == null) Answer(false);
         Until(() => Logged("Score submitted successfully!"), true);
-        var board = JsonUtility.FromJson<LeaderboardResponse>(new WebClient().DownloadString(Api + "grammarArena/getLeaderboard")).data;
+        var board = Board();
         Assert.True(board.Single(e => e.username == "bob").score >= 20);
     }
 }
