@@ -116,6 +116,22 @@ public class JobTests
     }
 
     [Fact]
+    public void J11_an_imported_two_choice_row_is_asked_on_two_buttons_and_answered()
+    {
+        Start();
+        Launcher.questions.categories.Clear();
+        new GameObject("Importer").AddComponent<QuestionImporter>().Set("_database", Launcher.questions)
+            .Set("_csvFile", new TextAsset("category;question;options;correct;difficulty\nArticles;Two;a/an;1;Easy\n")).ImportFromCSV();
+        Do("click Play");
+        Until(() => Find("Question") != null);
+        Assert.Equal(("a", "an"), (Text("Answer1"), Text("Answer2")));
+        Assert.Null(Find("Answer3"));
+        var enemy = Fighter("EnemySlot");
+        Do("click Answer2");
+        Assert.Equal(enemy.MaxHealth - 20, enemy.CurrentHealth);
+    }
+
+    [Fact]
     public void J12_the_debug_log_shows_every_line_with_errors_in_red_and_its_button_toggles_it()
     {
         Start();

@@ -20,9 +20,11 @@ public class QuestionPanel : MonoBehaviour
 
         _questionText.text = question.questionText;
 
-        // Assumes there are no more buttons than options.
+        // A button with no option for this question is hidden until a question has one.
         for (int i = 0; i < _answerButtons.Length; i++)
         {
+            _answerButtons[i].gameObject.SetActive(i < question.options.Length);
+            if (i >= question.options.Length) continue;
             _answerButtons[i].Initialize(question.options[i], i == question.correctIndex);
             // Unsubscribed after the answer, so the next question's handler does not stack.
             _answerButtons[i].OnAnswerSelected += HandleAnswer;
