@@ -11,5 +11,8 @@ dotnet stubs/PortalServer/bin/out/PortalServer.dll "$data" &
 pid=$!
 trap 'kill $pid 2> /dev/null; wait $pid 2> /dev/null || true' EXIT
 for _ in $(seq 150); do (exec 3<> /dev/tcp/127.0.0.1/443) 2> /dev/null && break; sleep 0.2; done
+# cert-sync --user makes Mono's user trust store hold just this certificate, but where it held another
+# for the same name it may drop both, so the store is emptied first and a new certificate is trusted.
+rm -rf "$HOME/.config/.mono/certs/Trust" "$HOME/.config/.mono/new-certs/Trust"
 cert-sync --user "$data/portal.example.pem" > /dev/null
 "$@"
