@@ -55,7 +55,7 @@ public class AuthLogout : MonoBehaviour
 
         byte[] bodyRaw = Encoding.UTF8.GetBytes(requestData);
 
-        UnityWebRequest request = new UnityWebRequest(API_URL, "POST");
+        using UnityWebRequest request = new UnityWebRequest(API_URL, "POST");
         request.uploadHandler = new UploadHandlerRaw(bodyRaw);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SetRequestHeader("Content-Type", "application/json");

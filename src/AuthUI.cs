@@ -53,7 +53,8 @@ public class AuthUI : MonoBehaviour
     }
     public void UpdateLogoutUI()
     {
-        // Drops the avatar reference so no picture of the previous user remains.
+        // Destroys the avatar and drops the reference so no picture of the previous user remains.
+        Destroy(avatarImage.texture);
         avatarImage.texture = null;
         usernameText.text = "Login to load avatar";
 
@@ -65,7 +66,7 @@ public class AuthUI : MonoBehaviour
     /// </summary>
     IEnumerator DownloadImage(string imageUrl)
     {
-        UnityWebRequest request = UnityWebRequestTexture.GetTexture(imageUrl);
+        using UnityWebRequest request = UnityWebRequestTexture.GetTexture(imageUrl);
         yield return request.SendWebRequest();
 
         if (request.result == UnityWebRequest.Result.ConnectionError ||
@@ -77,6 +78,7 @@ public class AuthUI : MonoBehaviour
         {
             Texture2D texture = DownloadHandlerTexture.GetContent(request);
             Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            Destroy(avatarImage.texture);
             avatarImage.texture = texture;
 
             CalculateCoverUV();

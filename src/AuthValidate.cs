@@ -90,7 +90,7 @@ public class AuthValidate : MonoBehaviour
 
         byte[] bodyRaw = Encoding.UTF8.GetBytes(requestData);
 
-        UnityWebRequest request = new UnityWebRequest(API_URL, "POST");
+        using UnityWebRequest request = new UnityWebRequest(API_URL, "POST");
         request.uploadHandler = new UploadHandlerRaw(bodyRaw);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SetRequestHeader("Content-Type", "application/json");
@@ -132,12 +132,13 @@ public class AuthValidate : MonoBehaviour
     /// </summary>
     IEnumerator FetchUserDataCoroutine(string authToken)
     {
-        UnityWebRequest request = UnityWebRequest.Get("https://portal.example/scripts/auth_api.php?action=get_user_data");
+        using UnityWebRequest request = UnityWebRequest.Get("https://portal.example/scripts/auth_api.php?action=get_user_data");
         request.SetRequestHeader("Authorization", "Bearer " + authToken);
 
         yield return request.SendWebRequest();
 
-        // Any failure is ignored here, leaving the UI in its logged-out state.
+        // Any failure, of the request or reported by the server, is ignored here, leaving the UI in
+        // its logged-out state.
         if(request.result == UnityWebRequest.Result.Success)
         {
             var response = JsonUtility.FromJson<UserDataResponse>(request.downloadHandler.text);
@@ -146,7 +147,10 @@ public class AuthValidate : MonoBehaviour
 
             // Reuses the login display path, so a restored session looks the same as a fresh
             // login.
-            AuthUI.instance.DisplayUserData(response.user.avatar, response.user.username);
+            if (response.success)
+            {
+                AuthUI.instance.DisplayUserData(response.user.avatar, response.user.username);
+            }
         }
     }
 }

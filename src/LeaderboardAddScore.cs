@@ -52,7 +52,7 @@ public class LeaderboardAddScore : MonoBehaviour
 
         byte[] bodyRaw = Encoding.UTF8.GetBytes(jsonData);
 
-        UnityWebRequest request = new UnityWebRequest("https://portal.example/scripts/grammarArena/AddNewScore", "POST");
+        using UnityWebRequest request = new UnityWebRequest("https://portal.example/scripts/grammarArena/AddNewScore", "POST");
         request.uploadHandler = new UploadHandlerRaw(bodyRaw);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SetRequestHeader("Content-Type", "application/json");

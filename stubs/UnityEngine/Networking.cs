@@ -6,7 +6,7 @@ using System.Text;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
@@ -27,6 +27,8 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
         public void SetRequestHeader(string name, string value) => headers[name] = value;
+        /// <summary>Releases the handlers, as Unity does.</summary>
+        public void Dispose() => (uploadHandler, downloadHandler) = (null, null);
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
