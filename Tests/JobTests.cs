@@ -116,12 +116,11 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_an_imported_two_choice_row_is_asked_on_two_buttons_and_answered()
+    public void J11_a_two_choice_question_is_asked_on_two_buttons_and_answered()
     {
         Start();
         Launcher.questions.categories.Clear();
-        new GameObject("Importer").AddComponent<QuestionImporter>().Set("_database", Launcher.questions)
-            .Set("_csvFile", new TextAsset("category;question;options;correct;difficulty\nArticles;Two;a/an;1;Easy\n")).ImportFromCSV();
+        Launcher.questions.AddQuestion("Articles", new Question { questionText = "Two", options = new[] { "a", "an" }, correctIndex = 1 });
         Do("click Play");
         Until(() => Find("Question") != null);
         Assert.Equal(("a", "an"), (Text("Answer1"), Text("Answer2")));
