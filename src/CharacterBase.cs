@@ -12,7 +12,7 @@ using UnityEngine.UI;
 [RequireComponent(typeof(CharacterAnimations))]
 public class CharacterBase : MonoBehaviour
 {
-    [HeaderAttribute("Base Stats")]
+    [Header("Base Stats")]
     [SerializeField] private string characterName;
     [Multiline(5)][SerializeField] private string characterDescription;
     /// <summary>
@@ -30,7 +30,7 @@ public class CharacterBase : MonoBehaviour
     private CharacterAnimations animations;
     private CharacterObject CharacterObject;
 
-    [HeaderAttribute("Audio")]
+    [Header("Audio")]
     [SerializeField] private AudioClip HurtAudio;
 
     public Action<int> OnDamageDeal;
