@@ -88,7 +88,7 @@ public class UserStatus : MonoBehaviour
     /// <summary>
     /// Builds the status JSON; siteStatus is always offline and gameStatus is the value passed in.
     /// </summary>
-    private string CacheStatusData(string status)
+    private string BuildStatusJson(string status)
     {
         GameStatusUpdate data = new GameStatusUpdate
         {
@@ -102,7 +102,7 @@ public class UserStatus : MonoBehaviour
     }
     private async void SendGameStatus(string status)
     {
-        byte[] buffer = System.Text.Encoding.UTF8.GetBytes(CacheStatusData(status));
+        byte[] buffer = System.Text.Encoding.UTF8.GetBytes(BuildStatusJson(status));
 
         await System.Threading.Tasks.Task.Run(() =>
         {
@@ -135,7 +135,7 @@ public class UserStatus : MonoBehaviour
         if (ws != null && ws.IsAlive)
         {
             // Sent synchronously: a queued send is dropped once Close starts.
-            ws.Send(CacheStatusData("offline"));
+            ws.Send(BuildStatusJson("offline"));
             ws.Close();
         }
     }
@@ -144,7 +144,7 @@ public class UserStatus : MonoBehaviour
         if (ws != null && ws.IsAlive)
         {
             // Sent synchronously: a queued send is dropped once Close starts.
-            ws.Send(CacheStatusData("offline"));
+            ws.Send(BuildStatusJson("offline"));
             ws.Close();
         }
     }
