@@ -21,7 +21,7 @@ public class NotificationUI : MonoBehaviour
 
     public void CreateNotificationText(string text)
     {
-        TextMeshProUGUI damageText = Instantiate(TextPrefab, UITransform).GetComponent<TextMeshProUGUI>();
-        damageText.text = text;
+        TextMeshProUGUI notificationText = Instantiate(TextPrefab, UITransform).GetComponent<TextMeshProUGUI>();
+        notificationText.text = text;
     }
 }
