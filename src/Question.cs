@@ -27,7 +27,7 @@ public class Question
 [CreateAssetMenu(menuName = "Grammar Arena/Question Data")]
 public class QuestionData : ScriptableObject
 {
-    public System.Collections.Generic.List<QuestionCategory> categories = new();
+    public List<QuestionCategory> categories = new();
 
     /// <summary>
     /// Categories are matched by exact name; an unknown name creates a new one at the end.
