@@ -36,7 +36,7 @@ public class Leaderboard : MonoBehaviour
     IEnumerator GetLeaderboard()
     {
         // A plain GET; no token is sent, so the board is readable without login.
-        using UnityWebRequest www = UnityWebRequest.Get($"{apiUrl}");
+        using UnityWebRequest www = UnityWebRequest.Get(apiUrl);
 
         yield return www.SendWebRequest();
 
