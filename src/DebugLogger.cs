@@ -56,6 +56,6 @@ public class DebugLogger : MonoBehaviour
     }
     public void ButtonDebugToggle()
     {
-        ScrollObject.SetActive(ScrollObject.activeSelf == true ? false : true);
+        ScrollObject.SetActive(!ScrollObject.activeSelf);
     }
 }
