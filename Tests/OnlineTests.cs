@@ -7,7 +7,7 @@ using WebSocketSharp;
 using Xunit;
 using static Game;
 
-/// <summary>The jobs that talk to the portal: run beside the portal stand-in (portal.sh).</summary>
+/// <summary>What the game does with the portal: run beside the portal stand-in (portal.sh).</summary>
 public class OnlineTests
 {
     private const string Api = "https://portal.example/scripts/";
@@ -42,7 +42,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J2_a_login_shows_the_user_saves_the_token_and_goes_online()
+    public void A_login_shows_the_user_saves_the_token_and_goes_online()
     {
         Start();
         LogIn("alice", "wonderland");
@@ -58,7 +58,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J2_a_wrong_password_is_logged_and_changes_nothing()
+    public void A_wrong_password_is_logged_and_changes_nothing()
     {
         Start();
         LogIn("alice", "wrong");
@@ -69,7 +69,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J3_a_saved_session_is_restored_at_the_next_start()
+    public void A_saved_session_is_restored_at_the_next_start()
     {
         var prefs = Start();
         LogIn("bob", "builder");
@@ -81,7 +81,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J3_a_saved_token_the_server_refuses_opens_the_login_panel()
+    public void A_saved_token_the_server_refuses_opens_the_login_panel()
     {
         var prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid() + ".json");
         PlayerPrefs.path = prefs;
@@ -93,7 +93,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J4_a_logout_goes_offline_ends_the_session_and_clears_the_token()
+    public void A_logout_goes_offline_ends_the_session_and_clears_the_token()
     {
         var seen = new List<string>();
         Start();
@@ -113,7 +113,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J5_the_status_connection_reports_online_with_a_heartbeat_and_offline_on_quit()
+    public void The_status_connection_reports_online_with_a_heartbeat_and_offline_on_quit()
     {
         var seen = new List<string>();
         Start();
@@ -130,7 +130,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J6_the_menu_shows_the_leaderboard_in_the_servers_order()
+    public void The_menu_shows_the_leaderboard_in_the_servers_order()
     {
         Post("grammarArena/AddNewScore", $"{{\"token\":\"{Token("alice", "wonderland")}\",\"score\":5}}");
         var board = Board();
@@ -141,7 +141,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J6_a_leaderboard_that_cannot_be_reached_is_logged()
+    public void A_leaderboard_that_cannot_be_reached_is_logged()
     {
         Start();
         var holder = new GameObject("Board");
@@ -152,7 +152,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void J10_a_new_best_is_posted_to_the_leaderboard_when_logged_in()
+    public void A_new_best_is_posted_to_the_leaderboard_when_logged_in()
     {
         Start();
         LogIn("bob", "builder");

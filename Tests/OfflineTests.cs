@@ -6,11 +6,11 @@ using UnityEngine.UI;
 using Xunit;
 using static Game;
 
-/// <summary>The jobs that need no server, each played through the launcher's scenes.</summary>
-public class JobTests
+/// <summary>What the game does without a server, each part played through the launcher's scenes.</summary>
+public class OfflineTests
 {
     [Fact]
-    public void J1_play_opens_the_battle_and_exit_returns_to_the_menu()
+    public void Play_opens_the_battle_and_exit_returns_to_the_menu()
     {
         StartBattle();
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
@@ -21,7 +21,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_a_chosen_hero_is_saved_listed_first_and_fights()
+    public void A_chosen_hero_is_saved_listed_first_and_fights()
     {
         Start();
         Do("click ChooseHero");
@@ -39,7 +39,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_volume_and_quality_are_set_saved_and_restored()
+    public void Volume_and_quality_are_set_saved_and_restored()
     {
         var prefs = Start();
         Do("slide Volume 50");
@@ -59,7 +59,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_a_right_answer_strikes_a_wrong_one_is_punished_and_a_killed_enemy_is_replaced()
+    public void A_right_answer_strikes_a_wrong_one_is_punished_and_a_killed_enemy_is_replaced()
     {
         StartBattle();
         CharacterBase player = Fighter("PlayerSlot"), enemy = Fighter("EnemySlot");
@@ -89,7 +89,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_game_over_counts_the_score_up_and_saves_a_new_best_while_logged_out()
+    public void Game_over_counts_the_score_up_and_saves_a_new_best_while_logged_out()
     {
         StartBattle();
         Answer(true);
@@ -108,7 +108,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_the_battle_asks_the_shipped_questions_at_the_heros_level()
+    public void The_battle_asks_the_shipped_questions_at_the_heros_level()
     {
         StartBattle();
         Assert.Equal("Easy", Row()[4]);
@@ -116,7 +116,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_a_two_choice_question_is_asked_on_two_buttons_and_answered()
+    public void A_two_choice_question_is_asked_on_two_buttons_and_answered()
     {
         Start();
         Launcher.questions.categories.Clear();
@@ -131,7 +131,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_the_debug_log_shows_every_line_with_errors_in_red_and_its_button_toggles_it()
+    public void The_debug_log_shows_every_line_with_errors_in_red_and_its_button_toggles_it()
     {
         Start();
         Debug.Log("plain line");
@@ -143,7 +143,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_the_camera_widens_for_a_narrower_screen()
+    public void The_camera_widens_for_a_narrower_screen()
     {
         Screen.SetResolution(1024, 768, true);
         StartBattle();
